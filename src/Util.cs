@@ -57,6 +57,8 @@ namespace nordevan.dev.hero50 {
             // file and saves the defaults as new data.
             ES2.Delete(file);
             GlobalData.Init();
+            GlobalData.IsFirstPlay(true);
+            GlobalData.IsSavedQueen(false);
             GlobalData.Sekaijunoha(0);
             Load();
         }
