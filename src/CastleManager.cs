@@ -72,9 +72,6 @@ namespace nordevan.dev.hero50
 				} else {
 					state = 200;
 				}
-				// This path starts the cut-in here, so state 200 or 300 still calls it again from
-				// UpdateEvent on the first frame.
-				CutInHero();
 			}
 		}
 		
