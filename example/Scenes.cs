@@ -3,7 +3,6 @@
 using UnityEngine;
 using FlipWebApps.BeautifulTransitions.Scripts.Transitions;
 using FlipWebApps.BeautifulTransitions.Scripts.Transitions.Screen;
-using nordevan.dev.hero50;
 
 namespace nordevan.dev.hero50.example
 {
