@@ -122,9 +122,10 @@ namespace UnityEngine
 			jobs.Add((owner, job));
 		}
 
-		internal static IEnumerator After(float seconds, Action action)
+		// Calls the action after that much game time, unless its owner is gone by then.
+		internal static void After(GameObject owner, float seconds, Action action)
 		{
-			return Until(time + seconds, action);
+			Run(owner, Until(time + seconds, action));
 		}
 
 		private static IEnumerator Until(float end, Action action)

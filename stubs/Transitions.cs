@@ -11,7 +11,7 @@ namespace FlipWebApps.BeautifulTransitions.Scripts.Transitions
 
 		public void TransitionOutAndLoadScene(string sceneName)
 		{
-			Engine.Run(gameObject, Engine.After(Duration, () => Engine.LoadScene(sceneName)));
+			Engine.After(gameObject, Duration, () => Engine.LoadScene(sceneName));
 		}
 	}
 }
@@ -25,12 +25,12 @@ namespace FlipWebApps.BeautifulTransitions.Scripts.Transitions.Screen
 
 		public void TransitionOut()
 		{
-			Engine.Run(gameObject, Engine.After(TransitionManager.Duration, () => onTransitionOutComplete?.Invoke()));
+			Engine.After(gameObject, TransitionManager.Duration, () => onTransitionOutComplete?.Invoke());
 		}
 
 		public void TransitionIn()
 		{
-			Engine.Run(gameObject, Engine.After(TransitionManager.Duration, () => { }));
+			Engine.After(gameObject, TransitionManager.Duration, () => { });
 		}
 	}
 
