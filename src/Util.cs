@@ -7,7 +7,7 @@ namespace nordevan.dev.hero50 {
         // -------------------------------------------------------
         // セーブ
         // -------------------------------------------------------
-        private static string file = "savedata.txt";
+        private static string file = GlobalData.FILE_NAME;
 
         // 50%の抽選
         public static bool DrawJoker(bool soundEffectPlay=false, bool recoveryJP=true)
