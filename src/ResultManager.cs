@@ -28,7 +28,7 @@ namespace nordevan.dev.hero50
 			backBtn = GameObject.Find ("BackBtn");
 			backBtn.active = false;
 
-			int count = GlobalData.LuckCount();
+			count = GlobalData.LuckCount();
             countText.text = "50% × " + count + "かい";
 			if (count >= 100) {
                 commentText.text = "かくりつにみりょうされしもの";
