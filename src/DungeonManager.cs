@@ -371,9 +371,7 @@ public class DungeonManager : MonoBehaviour {
 
 	void ChangeFloor() {
 		DarkTonic.MasterAudio.MasterAudio.PlaySound("8BIT_RETRO_Movement_Effect_Dirty_loop_mono");
-		int floor = GlobalData.Floor();
-		floor++;
-		GlobalData.Floor(floor);
+		GlobalData.Floor(GlobalData.Floor() + 1);
 		// Moves e.g. 18 -> 19. The next Update then jumps to the next boss block's start (19 ->
 		// 100).
 		state++;
