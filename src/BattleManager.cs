@@ -36,7 +36,7 @@ namespace nordevan.dev.hero50
 		private bool isCriticalHit = false;
 		private string bossNameStr;
 		
-		private WipeScreen ws;
+		private WipeScreen resultFader;
 		private WipeScreen judgementFader;
 		
 		private GameObject judgementHitArea;
@@ -72,7 +72,7 @@ namespace nordevan.dev.hero50
 			bossSprite6 = GameObject.Find("BossSprite6");
 			bossSprite6.SetActive(false);
 			
-			ws = GameObject.Find("ResultFader").GetComponent<WipeScreen>();
+			resultFader = GameObject.Find("ResultFader").GetComponent<WipeScreen>();
 			judgementFader = GameObject.Find("JudgementFader").GetComponent<WipeScreen>();
 			
 			btn1 = GameObject.Find("Btn1");
@@ -405,7 +405,7 @@ namespace nordevan.dev.hero50
 			if (GlobalData.Sekaijunoha() > 0) {
 				messageWindowManager.ShowMessage(new string[] { "かみのしずくを　つかいますか？" },CheckWill);
 			} else {
-				ws.TransitionOut();
+				resultFader.TransitionOut();
 			}
 		}
 		
@@ -465,7 +465,7 @@ namespace nordevan.dev.hero50
 		
 		private void AngelEvent1() {
 			MasterAudio.PlaySound("BLASTER_Complex_Fire_Trigger_Digital_Discharge_stereo");
-			ws.TransitionIn();
+			resultFader.TransitionIn();
 			messageWindowManager.ShowMessage(new string[] { "てんし「まだ たたかいは　おわっていません！",
 			                        "てんし「あなたに　だいてんしの　ごかごがありますように"},AngelEvent2);
 		}
@@ -490,7 +490,7 @@ namespace nordevan.dev.hero50
 		
 		private void DevilEvent1() {
 			MasterAudio.PlaySound("BLASTER_Complex_Fire_Trigger_Digital_Discharge_stereo");
-			ws.TransitionIn();
+			resultFader.TransitionIn();
 			messageWindowManager.ShowMessage(new string[] { "あくま「クックックッ　おしかったな\nあとちょっとで　たおせたかもしれないのにな",
 				"あくま「さて　とりひきといこうか"},DevilEvent2);
 		}
