@@ -6,7 +6,7 @@ using static nordevan.dev.hero50.tests.Game;
 
 namespace nordevan.dev.hero50.tests
 {
-	// The rules the jobs rest on.
+	// The rules those plays rest on.
 	public class RuleTests
 	{
 		private static readonly string[] Hits = { "ヒット", "クリティカルヒット！" };

@@ -11,8 +11,8 @@ using static nordevan.dev.hero50.tests.Game;
 
 namespace nordevan.dev.hero50.tests
 {
-	// One short test for each job of ../shared/JOBS.md, played through example/'s scenes.
-	public class JobTests
+	// One short test for each thing a player does, played through example/'s scenes.
+	public class PlayTests
 	{
 		[Fact]
 		public void StartShowsTheTitle()
